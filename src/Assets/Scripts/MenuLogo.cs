@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
+
+public class MenuLogo : MonoBehaviour, IPointerClickHandler {
+	// Use this for initialization
+	void Start () {
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+    public void OnPointerClick(PointerEventData eventData){
+        Application.OpenURL("https://studio.example");
+    }
+}
