@@ -95,7 +95,7 @@ public class Controls : MonoBehaviour {
             if (PlayerPrefs.HasKey(indexKey))
             {
                 sudokuIndex = (PlayerPrefs.GetInt(indexKey) + 1);
-                if (sudokuIndex == 999)
+                if (sudokuIndex == temp.Length)
                 {
                     sudokuIndex = 0;
                 }
