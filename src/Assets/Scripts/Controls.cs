@@ -131,7 +131,7 @@ public class Controls : MonoBehaviour {
                 float x = xStart + (y_ * markerSize);
                 float y = yStart - (x_ * markerSize);
 
-                GameObject instantiatedObj = Instantiate(cellPrefab, new Vector3(0, 0, 0), Quaternion.identity, cellWrapper.transform) as GameObject;
+                GameObject instantiatedObj = Instantiate(cellPrefab, new Vector3(0, 0, 0), Quaternion.identity, cellWrapper.transform);
                 Cell cell = instantiatedObj.GetComponent<Cell>();
                 
                 instantiatedObj.transform.localPosition = new Vector3(x,y,0);
@@ -181,7 +181,7 @@ public class Controls : MonoBehaviour {
             float x = xStart + ((markerSize*9) / 2) - (markerSize /2 );
             float y = yStart - ((y_-1) * markerSize) - (markerSize / 2);
 
-            GameObject instantiatedObj = Instantiate(gridlinePrefab, new Vector3(0, 0, 0), Quaternion.AngleAxis(90,new Vector3(0,0,1)), cellWrapper.transform) as GameObject;
+            GameObject instantiatedObj = Instantiate(gridlinePrefab, new Vector3(0, 0, 0), Quaternion.AngleAxis(90,new Vector3(0,0,1)), cellWrapper.transform);
             MeshRenderer cell = instantiatedObj.GetComponent<MeshRenderer>();
             instantiatedObj.transform.localPosition = new Vector3(x, y, 0);
 
@@ -198,7 +198,7 @@ public class Controls : MonoBehaviour {
             float x = xStart + (x_ * markerSize) - (markerSize / 2);
             float y = yStart - ((markerSize * 9) / 2) + (markerSize / 2);
 
-            GameObject instantiatedObj = Instantiate(gridlinePrefab, new Vector3(0, 0, 0), Quaternion.identity, cellWrapper.transform) as GameObject;
+            GameObject instantiatedObj = Instantiate(gridlinePrefab, new Vector3(0, 0, 0), Quaternion.identity, cellWrapper.transform);
             MeshRenderer cell = instantiatedObj.GetComponent<MeshRenderer>();
 
             instantiatedObj.transform.localPosition = new Vector3(x,y, 0);
