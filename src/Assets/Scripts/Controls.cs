@@ -182,7 +182,6 @@ public class Controls : MonoBehaviour {
             float y = yStart - ((y_-1) * markerSize) - (markerSize / 2);
 
             GameObject instantiatedObj = Instantiate(gridlinePrefab, new Vector3(0, 0, 0), Quaternion.AngleAxis(90,new Vector3(0,0,1)), cellWrapper.transform);
-            MeshRenderer cell = instantiatedObj.GetComponent<MeshRenderer>();
             instantiatedObj.transform.localPosition = new Vector3(x, y, 0);
 
 
@@ -199,7 +198,6 @@ public class Controls : MonoBehaviour {
             float y = yStart - ((markerSize * 9) / 2) + (markerSize / 2);
 
             GameObject instantiatedObj = Instantiate(gridlinePrefab, new Vector3(0, 0, 0), Quaternion.identity, cellWrapper.transform);
-            MeshRenderer cell = instantiatedObj.GetComponent<MeshRenderer>();
 
             instantiatedObj.transform.localPosition = new Vector3(x,y, 0);
 
