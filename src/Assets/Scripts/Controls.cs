@@ -64,9 +64,9 @@ public class Controls : MonoBehaviour {
         {
             if (PlayerPrefs.HasKey("lastGame"))
             {
-                string[] _temp = PlayerPrefs.GetString("lastGame").Split(';');
-                sudokuString = _temp[0];
-                sudokuSolution = _temp[1];
+                string[] parts = PlayerPrefs.GetString("lastGame").Split(';');
+                sudokuString = parts[0];
+                sudokuSolution = parts[1];
                 Debug.Log("Loaded from memory to continue game.");
             }
             else
@@ -77,25 +77,25 @@ public class Controls : MonoBehaviour {
         } else {
             
             string indexKey = PlayerPrefs.GetString("game") + "Index";
-            string[] temp = { "123456789123456789123456789123456789123456789123456789123456789123456789123456789;123456789123456789123456789123456789123456789123456789123456789123456789123456789" };
+            string[] sudokus = { "123456789123456789123456789123456789123456789123456789123456789123456789123456789;123456789123456789123456789123456789123456789123456789123456789123456789123456789" };
             if (indexKey.StartsWith("easy"))
             {
-                temp = sudokuDataEasy.text.Split('\n');
+                sudokus = sudokuDataEasy.text.Split('\n');
             }
             if (indexKey.StartsWith("normal"))
             {
-                temp = sudokuDataNormal.text.Split('\n');
+                sudokus = sudokuDataNormal.text.Split('\n');
             }
             if (indexKey.StartsWith("hard"))
             {
-                temp = sudokuDataHard.text.Split('\n');
+                sudokus = sudokuDataHard.text.Split('\n');
             }
 
 
             if (PlayerPrefs.HasKey(indexKey))
             {
                 sudokuIndex = (PlayerPrefs.GetInt(indexKey) + 1);
-                if (sudokuIndex == temp.Length)
+                if (sudokuIndex == sudokus.Length)
                 {
                     sudokuIndex = 0;
                 }
@@ -107,11 +107,11 @@ public class Controls : MonoBehaviour {
 
             Debug.Log("Loading sudoku " + sudokuIndex + " difficulty " + PlayerPrefs.GetString("game"));
 
-            if (temp != null)
+            if (sudokus != null)
             {
-                string[] _temp = temp[sudokuIndex].Split(';');
-                sudokuString = _temp[0];
-                sudokuSolution = _temp[1];
+                string[] parts = sudokus[sudokuIndex].Split(';');
+                sudokuString = parts[0];
+                sudokuSolution = parts[1];
             }
         }
 
