@@ -145,7 +145,7 @@ public class Controls : MonoBehaviour {
                     cell.hasValue = true;
                     cell.value = sudokuString[(x_ * 9) + y_]-48;
 
-                    Debug.Log((cell.value));
+                    Debug.Log(cell.value);
                     text.text = sudokuString[(x_ * 9) + y_].ToString();
                     text.fontStyle = FontStyles.Bold;
                 }
